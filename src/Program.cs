@@ -1,0 +1,99 @@
+namespace LORVIVIO.TechArt.Tools.GradingImageProcessor
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Drawing;
+    using System.Drawing.Imaging;
+    using System.Linq;
+    using LORVIVIO.TechArt.Metadata.Objects;
+    using LORVIVIO.TechArt.Metadata.Serialization;
+
+    class Program
+    {
+        /// <summary>
+        /// Counts pixels per flat colour in the frame image, then writes each part's share of the
+        /// screen into the frame info file.
+        /// </summary>
+        static unsafe void Main(string[] args)
+        {
+            try
+            {
+                if (!(args.Count() == 4))
+                {
+                    Console.WriteLine("Incorrect amount of arguments.");
+                    Console.WriteLine("Argument 1 = Frame .tga file path");
+                    Console.WriteLine("Argument 2 = Frame .frame file path");
+                    Console.WriteLine("Argument 3 = Shot info file .shot file path");
+                    Console.WriteLine("Argument 4 = Grading configuration file path");
+                    return;
+                }
+
+                string tgaFilePath = args[0];
+                string frameInfoFilePath = args[1];
+                string shotInfoFilePath = args[2];
+                string gradingConfigFilePath = args[3];
+
+                Bitmap image = new Bitmap(tgaFilePath);
+
+                // Locking as 32bpp ARGB makes every pixel four bytes, so the Pixel pointer stays
+                // aligned whatever the source image's format.
+                BitmapData bitmapData = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+
+                Pixel* pixel = (Pixel*)bitmapData.Scan0.ToPointer();
+
+                int pixelCount = image.Width * image.Height;
+                Dictionary<String, int> uniqueCounts = new Dictionary<string, int>();
+                // Walks the buffer as one run of Width*Height pixels, which assumes the stride
+                // equals Width*4 with no row padding.
+                for (int i = 0; i < pixelCount; i++, pixel++)
+                {
+                    // Alpha is dropped, so pixels differing only in transparency share one key;
+                    // the lowercased HTML form must match the part colours in the shot file
+                    // exactly.
+                    string uniqueKey = ColorTranslator.ToHtml(Color.FromArgb((int)pixel->R, (int)pixel->G, (int)pixel->B)).ToLower();
+
+                    if (!uniqueCounts.ContainsKey(uniqueKey))
+                        uniqueCounts[uniqueKey] = 0;
+
+                    uniqueCounts[uniqueKey]++;
+                }
+
+                image.UnlockBits(bitmapData);
+
+                GradingConfiguration configFile = Serializer.Deserialize<GradingConfiguration>(gradingConfigFilePath);
+                GradingFrameInfo frameInfoFile = Serializer.Deserialize<GradingFrameInfo>(frameInfoFilePath);
+                GradingShotInfo shotInfoFile = Serializer.Deserialize<GradingShotInfo>(shotInfoFilePath);
+
+                float area = (float)image.Width * (float)image.Height;
+
+                foreach (GradingFrameInfoEntity frameInfoEntity in frameInfoFile.Entities)
+                {
+                    GradingShotInfoEntity shotInfoEntity = shotInfoFile.Entities.FirstOrDefault(sEntity => sEntity.ID == frameInfoEntity.ID);
+
+                    // Looked up but not read below.
+                    GradingConfigurationEntityType entityConfig = configFile.EntityTypes.FirstOrDefault(oType => oType.Name == shotInfoEntity.Type);
+
+                    foreach (GradingFrameInfoEntityPart part in frameInfoEntity.Parts)
+                    {
+                        GradingShotInfoEntityPart shotInfoEntityPart = shotInfoEntity.Parts.FirstOrDefault(sEntityPart => sEntityPart.Name == part.Name);
+
+                        // Parts whose colour is absent from the image keep their previous
+                        // ScreenFill value rather than being set to zero.
+                        if (uniqueCounts.ContainsKey(shotInfoEntityPart.Color))
+                            part.ScreenFill.Value = uniqueCounts[shotInfoEntityPart.Color] / area;
+                    }
+                }
+
+                // Overwrites the frame info file that was read as input.
+                Serializer.Serialize<GradingFrameInfo>(frameInfoFilePath, frameInfoFile);
+
+                image.Dispose();
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+                System.Threading.Thread.Sleep(1000);
+            }
+        }
+    }
+}
