@@ -5,6 +5,7 @@ namespace LORVIVIO.TechArt.Tools.GradingImageProcessor
     using System.Drawing;
     using System.Drawing.Imaging;
     using System.Linq;
+    using System.Runtime.InteropServices;
     using LORVIVIO.TechArt.Metadata.Objects;
     using LORVIVIO.TechArt.Metadata.Serialization;
 
@@ -33,7 +34,13 @@ namespace LORVIVIO.TechArt.Tools.GradingImageProcessor
                 string shotInfoFilePath = args[2];
                 string gradingConfigFilePath = args[3];
 
-                Bitmap image = new Bitmap(tgaFilePath);
+                // GDI+ has no TGA decoder: Pfim decodes the frame and its bytes are copied into a Bitmap.
+                Pfim.IImage tgaImage = Pfim.Pfim.FromFile(tgaFilePath);
+                System.Drawing.Imaging.PixelFormat tgaPixelFormat = tgaImage.Format == Pfim.ImageFormat.Rgba32 ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : System.Drawing.Imaging.PixelFormat.Format24bppRgb;
+                Bitmap image = new Bitmap(tgaImage.Width, tgaImage.Height, tgaPixelFormat);
+                BitmapData tgaBitmapData = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), ImageLockMode.WriteOnly, tgaPixelFormat);
+                Marshal.Copy(tgaImage.Data, 0, tgaBitmapData.Scan0, tgaImage.DataLen);
+                image.UnlockBits(tgaBitmapData);
 
                 // Locking as 32bpp ARGB makes every pixel four bytes, so the Pixel pointer stays
                 // aligned whatever the source image's format.

@@ -1,6 +1,7 @@
 namespace LORVIVIO.TechArt.Tools.GradingImageProcessor.Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.IO;
     using LORVIVIO.TechArt.Metadata.Objects;
     using LORVIVIO.TechArt.Metadata.Serialization;
@@ -61,6 +62,28 @@ namespace LORVIVIO.TechArt.Tools.GradingImageProcessor.Tests
 
             Assert.NotEmpty(Run(args).Trim());
             Assert.Equal(frame, File.ReadAllText(args[1]));
+        }
+
+        [Theory]
+        [InlineData(32)]
+        [InlineData(24)]
+        public void WritesEachPartsShareOfTheFrame(byte bitsPerPixel)
+        {
+            // An uncompressed 5x2 TGA of six red, three blue and one black pixel.
+            List<byte> tga = new List<byte> { 0, 0, 2, 0, 0, 0, 0, 0, 0, 0, 0, 0, 5, 0, 2, 0, bitsPerPixel, 0 };
+            for (int i = 0; i < 10; i++)
+            {
+                tga.AddRange(new byte[] { (byte)(i >= 6 && i < 9 ? 255 : 0), 0, (byte)(i < 6 ? 255 : 0), 255 });
+                if (bitsPerPixel == 24)
+                    tga.RemoveAt(tga.Count - 1);
+            }
+            File.WriteAllBytes(args[0], tga.ToArray());
+
+            Run(args);
+
+            List<GradingFrameInfoEntityPart> parts = Serializer.Deserialize<GradingFrameInfo>(args[1]).Entities[0].Parts;
+            Assert.Equal(0.6, parts[0].ScreenFill.Value, 5);
+            Assert.Equal(0.3, parts[1].ScreenFill.Value, 5);
         }
     }
 }
