@@ -84,10 +84,10 @@ namespace LORVIVIO.TechArt.Tools.GradingImageProcessor
                     {
                         GradingShotInfoEntityPart shotInfoEntityPart = shotInfoEntity.Parts.FirstOrDefault(sEntityPart => sEntityPart.Name == part.Name);
 
-                        // Parts whose colour is absent from the image keep their previous
-                        // ScreenFill value rather than being set to zero.
                         if (uniqueCounts.ContainsKey(shotInfoEntityPart.Color))
                             part.ScreenFill.Value = uniqueCounts[shotInfoEntityPart.Color] / area;
+                        else
+                            part.ScreenFill.Value = 0;
                     }
                 }
 

@@ -84,6 +84,7 @@ namespace LORVIVIO.TechArt.Tools.GradingImageProcessor.Tests
             List<GradingFrameInfoEntityPart> parts = Serializer.Deserialize<GradingFrameInfo>(args[1]).Entities[0].Parts;
             Assert.Equal(0.6, parts[0].ScreenFill.Value, 5);
             Assert.Equal(0.3, parts[1].ScreenFill.Value, 5);
+            Assert.Equal(0, parts[2].ScreenFill.Value);
         }
     }
 }
