@@ -57,7 +57,7 @@ namespace LORVIVIO.TechArt.Tools.GradingImageProcessor
                     // Alpha is dropped, so pixels differing only in transparency share one key;
                     // the lowercased HTML form must match the part colours in the shot file
                     // exactly.
-                    string uniqueKey = ColorTranslator.ToHtml(Color.FromArgb((int)pixel->R, (int)pixel->G, (int)pixel->B)).ToLower();
+                    string uniqueKey = ColorTranslator.ToHtml(Color.FromArgb(pixel->R, pixel->G, pixel->B)).ToLower();
 
                     if (!uniqueCounts.ContainsKey(uniqueKey))
                         uniqueCounts[uniqueKey] = 0;
@@ -71,7 +71,7 @@ namespace LORVIVIO.TechArt.Tools.GradingImageProcessor
                 GradingFrameInfo frameInfoFile = Serializer.Deserialize<GradingFrameInfo>(frameInfoFilePath);
                 GradingShotInfo shotInfoFile = Serializer.Deserialize<GradingShotInfo>(shotInfoFilePath);
 
-                float area = (float)image.Width * (float)image.Height;
+                float area = (float)image.Width * image.Height;
 
                 foreach (GradingFrameInfoEntity frameInfoEntity in frameInfoFile.Entities)
                 {
