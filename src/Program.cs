@@ -19,7 +19,7 @@ namespace LORVIVIO.TechArt.Tools.GradingImageProcessor
         {
             try
             {
-                if (!(args.Count() == 4))
+                if (args.Count() != 4)
                 {
                     Console.WriteLine("Incorrect amount of arguments.");
                     Console.WriteLine("Argument 1 = Frame .tga file path");
