@@ -36,7 +36,7 @@ namespace LORVIVIO.TechArt.Tools.GradingImageProcessor
 
                 // GDI+ has no TGA decoder: Pfim decodes the frame and its bytes are copied into a Bitmap.
                 Pfim.IImage tgaImage = Pfim.Pfim.FromFile(tgaFilePath);
-                System.Drawing.Imaging.PixelFormat tgaPixelFormat = tgaImage.Format == Pfim.ImageFormat.Rgba32 ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : System.Drawing.Imaging.PixelFormat.Format24bppRgb;
+                PixelFormat tgaPixelFormat = tgaImage.Format == Pfim.ImageFormat.Rgba32 ? PixelFormat.Format32bppArgb : PixelFormat.Format24bppRgb;
                 Bitmap image = new Bitmap(tgaImage.Width, tgaImage.Height, tgaPixelFormat);
                 BitmapData tgaBitmapData = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), ImageLockMode.WriteOnly, tgaPixelFormat);
                 Marshal.Copy(tgaImage.Data, 0, tgaBitmapData.Scan0, tgaImage.DataLen);
@@ -44,7 +44,7 @@ namespace LORVIVIO.TechArt.Tools.GradingImageProcessor
 
                 // Locking as 32bpp ARGB makes every pixel four bytes, so the Pixel pointer stays
                 // aligned whatever the source image's format.
-                BitmapData bitmapData = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+                BitmapData bitmapData = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
 
                 Pixel* pixel = (Pixel*)bitmapData.Scan0.ToPointer();
 
