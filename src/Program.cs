@@ -99,6 +99,7 @@ namespace LORVIVIO.TechArt.Tools.GradingImageProcessor
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                Environment.ExitCode = 1;
                 System.Threading.Thread.Sleep(1000);
             }
         }
